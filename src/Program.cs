@@ -9,8 +9,7 @@ namespace ModuleAddrX86Delegate
             if (args.Length != 0)
             {
                 int pid = -1;
-                bool success = Int32.TryParse(args[0], out pid);
-                if (success)
+                if (Int32.TryParse(args[0], out pid))
                 {
                     try
                     {
