@@ -19,15 +19,15 @@ namespace ModuleAddrX86Delegate
                         {
                             string strMod = args[1];
                             int res = 0;
-                            foreach (System.Diagnostics.ProcessModule p in proc.Modules)
+                            foreach (System.Diagnostics.ProcessModule module in proc.Modules)
                             {
                                 // Exact, case-sensitive match; the first module with that name
                                 // wins, and no match leaves res at 0.
-                                if (p.ModuleName == strMod)
+                                if (module.ModuleName == strMod)
                                 {
                                     // ToInt32 throws OverflowException when the address does not
                                     // fit in 32 bits; the catch below turns that into "E".
-                                    res = p.BaseAddress.ToInt32();
+                                    res = module.BaseAddress.ToInt32();
                                     break;
                                 }
                             }
